@@ -283,7 +283,7 @@ public class SceneController : MonoBehaviour {
         c.transform.parent = transform;
 
         // set sprite type
-        if (GameManager.getInstance().getGender() == Gender.GIRL) {
+        if (GameManager.getInstance().getGender() == Gender.BOY) {
             // The +1 makes the integer range 1..GIRLS_COUNT inclusive.
             int efirst = Random.Range(1, GIRLS_COUNT +1);       
             c.spriteFace.SetSprite("Girl "+efirst);
