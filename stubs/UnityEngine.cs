@@ -163,10 +163,6 @@ namespace UnityEngine {
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object o) {
-			return !Dead(o);
-		}
-
 		public override bool Equals(object o) {
 			return ReferenceEquals(this, o);
 		}
@@ -293,10 +289,6 @@ namespace UnityEngine {
 	public class Component : Object {
 		public GameObject gameObject;
 		public Transform transform => gameObject.transform;
-
-		public T GetComponent<T>() {
-			return gameObject.GetComponent<T>();
-		}
 
 		public T[] GetComponents<T>() {
 			return gameObject.GetComponents<T>();

@@ -26,13 +26,15 @@ static class Game {
 	/// Runs typed commands and returns what they printed.
 	/// </summary>
 	public static string Run(params string[] commands) {
+		return Capture(() => commands.ToList().ForEach(Host.Run));
+	}
+
+	public static string Capture(Action action) {
 		TextWriter console = Console.Out;
 		var output = new StringWriter();
 		Console.SetOut(output);
 		try {
-			foreach (string command in commands) {
-				Host.Run(command);
-			}
+			action();
 		} finally {
 			Console.SetOut(console);
 		}
