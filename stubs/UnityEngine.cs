@@ -85,7 +85,7 @@ namespace UnityEngine {
 			return ActiveObjects.SelectMany(o => o.components.OfType<MonoBehaviour>());
 		}
 
-		static IEnumerable<Collider> Colliders() {
+		internal static IEnumerable<Collider> Colliders() {
 			return ActiveObjects.SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled);
 		}
 
@@ -151,6 +151,10 @@ namespace UnityEngine {
 		public string name;
 		internal bool destroyed;
 
+		static GameObject OwnerOf(Object o) {
+			return o as GameObject ?? ((Component) o).gameObject;
+		}
+
 		static bool Dead(Object o) {
 			return ReferenceEquals(o, null) || o.destroyed;
 		}
@@ -191,8 +195,7 @@ namespace UnityEngine {
 		}
 
 		public static void DontDestroyOnLoad(Object target) {
-			GameObject o = target as GameObject ?? ((Component) target).gameObject;
-			o.transform.root.gameObject.kept = true;
+			OwnerOf(target).transform.root.gameObject.kept = true;
 		}
 
 		public static Object[] FindObjectsOfType(Type type) {
@@ -205,7 +208,7 @@ namespace UnityEngine {
 		/// </summary>
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			var copies = new Dictionary<Object, Object>();
-			GameObject source = original as GameObject ?? ((Component) original).gameObject;
+			GameObject source = OwnerOf(original);
 			Engine.building = true;
 			GameObject copy = Copy(source, copies);
 			Engine.building = false;
@@ -460,7 +463,8 @@ namespace UnityEngine {
 		/// A texture named after the image found in the Resources folder beside the program, or null.
 		/// </summary>
 		public static Object Load(string path) {
-			bool found = Directory.Exists(Path.Combine(AppContext.BaseDirectory, "Resources")) && Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), path + ".*").Any();
+			string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+			bool found = Directory.Exists(folder) && Directory.GetFiles(folder, path + ".*").Any();
 			return found ? new Texture { name = path } : null;
 		}
 	}
@@ -565,7 +569,7 @@ namespace UnityEngine {
 		/// The nearest enabled collider of an active object on the ray.
 		/// </summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
-			hitInfo = new RaycastHit { collider = Engine.ActiveObjects.SelectMany(o => o.GetComponents<Collider>()).Where(c => c.enabled && c.Hit(ray) <= maxDistance).OrderBy(c => c.Hit(ray)).FirstOrDefault() };
+			hitInfo = new RaycastHit { collider = Engine.Colliders().Select(c => (collider: c, distance: c.Hit(ray))).Where(h => h.distance <= maxDistance).OrderBy(h => h.distance).FirstOrDefault().collider };
 			return hitInfo.collider != null;
 		}
 	}
