@@ -34,7 +34,7 @@ public static class Host {
 		}
 		Application.identifier = "com.example.avoidyourex";
 		Application.productName = "Avoid Your Ex";
-		Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Application.identifier);
+		Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), Application.identifier);
 		Engine.scenes.Add(("Init", BuildFirst));
 		Engine.scenes.Add(("PageMainMenu", BuildMainMenu));
 		Engine.scenes.Add(("GameScene", BuildGameScene));

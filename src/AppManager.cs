@@ -73,8 +73,7 @@ public class AppManager : MonoBehaviour {
 		//first try to Silent Sign In
 		bool signedIn = false;
 		Debug.Log("Starting Silient SignIn");
-		// signedIn is set inside the callback, so the check below sees it only if the callback
-		// runs before SilentSignIn returns.
+		// The answer comes after SilentSignIn returns, so the default flow starts from its callback.
 		client.SilentSignIn((AN_GoogleSignInResult signInResult) => {
 			Debug.Log("Silent SignIn StatusCode: " + signInResult.StatusCode);
 			
@@ -87,23 +86,23 @@ public class AppManager : MonoBehaviour {
 			} else {
 				Debug.Log("Silent SignIn failed: " + signInResult.Error.FullMessage);
 			}
+			
+			if(!signedIn) {
+				Debug.Log("Starting the default Sign in flow");
+				
+				client.SignIn ((AN_GoogleSignInResult signInResult) => {
+					Debug.Log("Default Sign In StatusCode: " + signInResult.StatusCode);
+					
+					if(signInResult.IsSucceeded) {
+						Debug.Log("Default SignIn Succeeded");
+					}
+					else {
+						Debug.Log("Default SignIn failed: " + signInResult.Error.FullMessage);
+					}
+				});
+			}
 		});
 		//End init gpgs
-		
-		if(!signedIn) {
-			Debug.Log("Starting the default Sign in flow");
-			
-			client.SignIn ((AN_GoogleSignInResult signInResult) => {
-				Debug.Log("Default Sign In StatusCode: " + signInResult.StatusCode);
-				
-				if(signInResult.IsSucceeded) {
-					Debug.Log("Default SignIn Succeeded");
-				}
-				else {
-					Debug.Log("Default SignIn failed: " + signInResult.Error.FullMessage);
-				}
-			});
-		}
 
 		// Sign-in results arrive through callbacks, so the main menu loads without waiting for
 		// them.

@@ -51,21 +51,22 @@ namespace SA.Android.GMS.Auth {
 
 	public class AN_GoogleSignInClient {
 		/// <summary>
-		/// Succeeds only when an account signed in before on this device.
+		/// Succeeds only when an account signed in before on this device. As on a device, the answer
+		/// comes on the frame, after the call has returned.
 		/// </summary>
 		public void SilentSignIn(Action<AN_GoogleSignInResult> callback) {
 			bool known = File.Exists(AN_GoogleSignIn.Account);
-			callback(new AN_GoogleSignInResult { Error = known ? null : new SA_Error { FullMessage = "no account has signed in on this device" } });
+			Engine.answers.Add(() => callback(new AN_GoogleSignInResult { Error = known ? null : new SA_Error { FullMessage = "no account has signed in on this device" } }));
 		}
 
 		/// <summary>
-		/// The player signs in; the device remembers the account.
+		/// The player signs in; the device remembers the account. The answer comes on the frame.
 		/// </summary>
 		public void SignIn(Action<AN_GoogleSignInResult> callback) {
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(AN_GoogleSignIn.Account, Application.identifier);
 			Console.WriteLine("Google Play Games: the player signs in");
-			callback(new AN_GoogleSignInResult());
+			Engine.answers.Add(() => callback(new AN_GoogleSignInResult()));
 		}
 	}
 }

@@ -19,6 +19,7 @@ namespace UnityEngine {
 		internal static bool building;
 		internal static string pendingLevel;
 		static List<(MonoBehaviour target, string method, double time, float repeat)> invokes = new List<(MonoBehaviour, string, double, float)>();
+		internal static List<Action> answers = new List<Action>();
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 		static double time;
 
@@ -65,6 +66,10 @@ namespace UnityEngine {
 				if (due.target.destroyed) continue;
 				if (due.repeat > 0) invokes.Add((due.target, due.method, due.time + due.repeat, due.repeat));
 				due.target.Send(due.method);
+			}
+			foreach (Action answer in answers.ToArray()) {
+				answers.Remove(answer);
+				answer();
 			}
 			TriggerStep();
 			if (pendingLevel != null) {

@@ -26,6 +26,7 @@ public class JobTests {
 		string data = Directory.CreateTempSubdirectory().FullName;
 		string first = Game.Start(data, "show\n");
 		Assert.Contains("Default SignIn Succeeded", first);
+		Assert.True(first.IndexOf("Silent SignIn failed") < first.IndexOf("Starting the default Sign in flow"));
 		Assert.Contains("Level: PageMainMenu", first);
 		string second = Game.Start(data, "");
 		Assert.Contains("Silent SignIn Succeeded", second);
