@@ -42,7 +42,7 @@ public class CameraBackground : MonoBehaviour {
 	/// <summary>
 	/// Every scene except GameScene gets the menu background with a grey tint.
 	/// </summary>
-	void OnLevelWasLoaded(int levelCounter) {
+	void OnLevelWasLoaded(int level) {
 		Debug.Log(Application.loadedLevelName+ " is loaded");
 		switch(Application.loadedLevelName) {
 			case "GameScene":

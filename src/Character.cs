@@ -50,8 +50,7 @@ public class Character : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Doubles the speed and quarters the bounce limit; integer division makes 3 into 0, so the
-	/// character stops bouncing at once.
+	/// Doubles the speed and quarters the bounce limit, rounded down by integer division.
 	/// </summary>
 	public void EnableFire() {
 		fire = true;

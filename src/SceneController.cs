@@ -49,11 +49,11 @@ public class SceneController : MonoBehaviour {
     /// </summary>
     public static SceneController getInstance() {
         if (instance == null) {
-            Object[] InMemory = FindObjectsOfType (typeof(SceneController));
-            if (InMemory.Length > 1)
+            Object[] obj = FindObjectsOfType (typeof(SceneController));
+            if (obj.Length > 1)
                 Debug.Log ("More than one instance of SceneController was created");
 
-            instance = (SceneController)InMemory[0];            
+            instance = (SceneController)obj[0];            
         }
         return instance;
     }
@@ -234,11 +234,11 @@ public class SceneController : MonoBehaviour {
     }
 
     void OnDraggingStart(DragInfo dragInfo) {
-        Ray r = Camera.main.ScreenPointToRay (dragInfo.pos);
-        RaycastHit h;
+        Ray ray = Camera.main.ScreenPointToRay (dragInfo.pos);
+        RaycastHit hit;
         // Only drags that begin on the drag box collider move the player.
-        if (Physics.Raycast (r, out h, Mathf.Infinity)) {
-            if (h.collider.transform == dragBox.transform) {
+        if (Physics.Raycast (ray, out hit, Mathf.Infinity)) {
+            if (hit.collider.transform == dragBox.transform) {
                 ObjToCursor(dragInfo);
                 dragging = true;
             }
@@ -285,11 +285,11 @@ public class SceneController : MonoBehaviour {
         // set sprite type
         if (GameManager.getInstance().getGender() == Gender.BOY) {
             // The +1 makes the integer range 1..GIRLS_COUNT inclusive.
-            int efirst = Random.Range(1, GIRLS_COUNT +1);       
-            c.spriteFace.SetSprite("Girl "+efirst);
+            int spriteNumber = Random.Range(1, GIRLS_COUNT +1);       
+            c.spriteFace.SetSprite("Girl "+spriteNumber);
         } else {
-            int efirst = Random.Range(1, BOYS_COUNT +1);       
-            c.spriteFace.SetSprite("Boy "+efirst);
+            int spriteNumber = Random.Range(1, BOYS_COUNT +1);       
+            c.spriteFace.SetSprite("Boy "+spriteNumber);
         }
 
         // set base performance

@@ -8,15 +8,15 @@ public class Utility {
     /// never split, so a line can run longer. For example, "ab cd ef" with 2 gives "ab\ncd\nef".
     /// </summary>
     public static string getFormattedMessage(string message, int lineLength) {
-        int m = 0;
+        int column = 0;
         StringBuilder builder = new StringBuilder();
         for (int i=0; i<message.Length; i++) {
-            if (message[i] == ' ' && m >= lineLength) {
+            if (message[i] == ' ' && column >= lineLength) {
                 builder.AppendLine();
-                m = 0;
+                column = 0;
             } else {
                 builder.Append(message[i]);
-                m++;
+                column++;
             }
         }
         return builder.ToString();
