@@ -248,10 +248,7 @@ public class SceneController : MonoBehaviour {
     void ObjToCursor(DragInfo dragInfo) {
         // Screen points need a depth for ScreenToWorldPoint. This is the distance from the camera.
         Vector3 pos = Camera.main.ScreenToWorldPoint (new Vector3 (dragInfo.pos.x, dragInfo.pos.y, 10.0f));
-        float x = pos.x;
-        float y = pos.y;
-        float z = pos.z;
-        characterMe.transform.position = new Vector3 (x, y, z);
+        characterMe.transform.position = pos;
     }
 
     void OnDragging(DragInfo dragInfo) {
@@ -279,7 +276,7 @@ public class SceneController : MonoBehaviour {
             default : spawnPos = new Vector3(cameraMain.anchorUpperRight.transform.position.x, cameraMain.anchorUpperRight.transform.position.y, 0); break;
         }
 
-        Character c = (Character)Instantiate (character, spawnPos, Quaternion.identity);
+        Character c = Instantiate (character, spawnPos, Quaternion.identity);
         c.transform.parent = transform;
 
         // set sprite type

@@ -211,7 +211,7 @@ namespace UnityEngine {
 		/// Copies the original's GameObject with its children and components; references inside the
 		/// copy point at the copy's own parts. The copy is then woken.
 		/// </summary>
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
 			var copies = new Dictionary<Object, Object>();
 			GameObject source = OwnerOf(original);
 			Engine.building = true;
@@ -228,7 +228,7 @@ namespace UnityEngine {
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
 			Engine.Wake(copies.Values.OfType<GameObject>().ToArray());
-			return copies[original];
+			return (T) copies[original];
 		}
 
 		static GameObject Copy(GameObject source, Dictionary<Object, Object> copies) {

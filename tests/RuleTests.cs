@@ -5,7 +5,7 @@ using Xunit;
 public class RuleTests {
 	static Character NewCharacter(float x, float y, float speed, int threshold) {
 		Game.Play();
-		var c = (Character) UnityEngine.Object.Instantiate(Game.Controller.character, new Vector3(x, y, 0), Quaternion.identity);
+		var c = UnityEngine.Object.Instantiate(Game.Controller.character, new Vector3(x, y, 0), Quaternion.identity);
 		c.SetSpeed(speed);
 		c.SetMoveTreshold(threshold);
 		return c;
