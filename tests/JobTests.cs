@@ -135,7 +135,6 @@ public class JobTests {
 		}
 		Assert.InRange(shake, 1, 90);
 		Assert.Equal(0, Game.Controller.cameraMain.transform.rotation.eulerAngles.z, 3);
-		Assert.InRange(Math.Abs(Game.Me.transform.rotation.eulerAngles.z), 450, 539);
 		Assert.Equal("Dead", Game.Me.spriteFace.spriteName);
 		Assert.Equal(3, Game.Count(output, "Punch plays"));
 		Assert.Contains("Music Menu plays", output);
@@ -143,6 +142,7 @@ public class JobTests {
 		Assert.False(Game.Controller.gameoverWindow.gameObject.activeSelf);
 		output = Game.Frames(40);
 		Assert.True(Game.Controller.gameoverWindow.gameObject.activeSelf);
+		Assert.InRange(Math.Abs(Game.Me.transform.rotation.eulerAngles.z), 450, 539);
 		string days = Game.Controller.gameoverWindow.textMeshDay.text;
 		Assert.Matches("^[0-9]+ Days$", days);
 		Assert.Contains("score " + days.Split(' ')[0] + " recorded", output);
