@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests {
+public class PlayTests {
 	static Color Tint(int grey) {
 		return new Color32((byte) grey, (byte) grey, (byte) grey, 255);
 	}
