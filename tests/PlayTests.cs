@@ -12,6 +12,7 @@ public class PlayTests {
 
 	[Fact]
 	public void StartSetsTheFrameRateStretchesTheBackgroundAndKeepsTheManagers() {
+		Game.Menu();
 		AppManager app = AppManager.getInstance();
 		Game.Play();
 		Assert.Equal(30, Application.targetFrameRate);
@@ -245,6 +246,7 @@ public class PlayTests {
 
 	[Fact]
 	public void AdsFollowRemoveAdsAndShowWhenReady() {
+		Game.Menu();
 		PlayerPrefs.SetInt("RemoveAds", 1);
 		Assert.False(AppManager.getInstance().IsAdsEnabled());
 		PlayerPrefs.SetInt("RemoveAds", 0);
